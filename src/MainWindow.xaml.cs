@@ -226,7 +226,8 @@ namespace DRABEVIK
                 }
                 // Copies under a fixed name so the working file does not depend on the source
                 // file's name; the folder was emptied just before, so the copy cannot collide.
-                string tempP = fName2 + "\\temp.wav";
+                // The source's extension stays, since it tells the conversion an MP3 or raw PCM.
+                string tempP = fName2 + "\\temp" + System.IO.Path.GetExtension(this.filePath);
                 System.IO.File.Copy(this.filePath, tempP);
                 newFilePath = tempP;
                 this.ConvertTOWav(newFilePath);

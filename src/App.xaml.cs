@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace DRABEVIK
+{
+    public partial class App : Application
+    {
+    }
+}
