@@ -80,7 +80,9 @@ namespace DRABEVIK.Tests
                 string output = Path.Combine(work, "temp", name);
                 WavInfo converted = ClassUtils.getWavInfo(output);
                 Assert.Equal((16000u, (ushort)16, (ushort)1), (converted.dwsamplespersec, converted.wbitspersample, converted.wchannels));
-                Assert.True(new FileInfo(output).Length > 44 + 16000);
+                byte[] bytes = File.ReadAllBytes(output);
+                Assert.Equal("data", Encoding.ASCII.GetString(bytes, 36, 4));
+                Assert.True(bytes.Length > 44 + 16000);
             }
         }
     }

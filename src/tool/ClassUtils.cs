@@ -34,7 +34,7 @@ namespace DRABEVIK.tool
         }
 
         /// <summary>
-        /// 用 ffmpeg 转成 16000 Hz、16 位、单声道的 wav，放在当前目录的 temp 文件夹
+        /// 用 ffmpeg 转成 16000 Hz、16 位、单声道、44 字节文件头的 wav，放在当前目录的 temp 文件夹
         /// </summary>
         public static void ConvertVideo(string path)
         {
@@ -42,7 +42,7 @@ namespace DRABEVIK.tool
             // PCM 文件没有文件头，需告诉 ffmpeg 它的格式
             string input = path.EndsWith(".pcm", StringComparison.OrdinalIgnoreCase) ? "-f s16le -ar 16000 -ac 1 " : "";
             ProcessStartInfo psi = new ProcessStartInfo("ffmpeg",
-                "-nostdin -y -loglevel error " + input + "-i \"" + path + "\" -ar 16000 -ac 1 -acodec pcm_s16le \"" + output + "\"");
+                "-nostdin -y -loglevel error " + input + "-i \"" + path + "\" -ar 16000 -ac 1 -acodec pcm_s16le -bitexact \"" + output + "\"");
             psi.UseShellExecute = false;
             psi.CreateNoWindow = true;
             using (Process process = Process.Start(psi))
