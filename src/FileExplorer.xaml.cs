@@ -24,6 +24,7 @@ namespace DRABEVIK
              streameReader = new StreamReader(Environment.CurrentDirectory + "\\text\\" + path, Encoding.
                 Default);
             string text = streameReader.ReadToEnd();
+            streameReader.Close();
             richTextBox.Document =
             new System.Windows.Documents.FlowDocument(
             new System.Windows.Documents.Paragraph(

@@ -11,7 +11,7 @@ namespace DRABEVIK
     {
         /// <summary>
         /// Runs the copy and conversion off the UI thread while the progress overlay is shown; a
-        /// second RunWorkerAsync while it is busy throws.
+        /// second RunWorkerAsync while it is busy throws, so no new file is taken until it is done.
         /// </summary>
         System.ComponentModel.BackgroundWorker backWork = new System.ComponentModel.BackgroundWorker();
         /// <summary>
@@ -36,6 +36,12 @@ namespace DRABEVIK
         /// </summary>
         private void Button_Click(object sender, RoutedEventArgs e)
         {
+            // While the worker still converts, show its overlay again and leave the temp files alone.
+            if (this.backWork.IsBusy)
+            {
+                this.ConvertPanel.Visibility = Visibility.Visible;
+                return;
+            }
             Microsoft.Win32.OpenFileDialog od = new Microsoft.Win32.OpenFileDialog();
             od.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
             od.Filter = "音频文件|*.MP3;*.WAV;*.PCM";
@@ -70,8 +76,8 @@ namespace DRABEVIK
                         this.ConvertPanel.Visibility = Visibility.Visible;
                         Storyboard story = (Storyboard)this.Resources["Storyboard_Copy1"];
                         story.Begin();
-                        // The completion handler always opens the speech-to-text window, even if
-                        // the work threw an exception.
+                        // The completion handler opens the speech-to-text window only if the work
+                        // did not throw.
                         this.backWork.RunWorkerAsync();
 
                     }
@@ -110,6 +116,11 @@ namespace DRABEVIK
         /// </summary>
         private void Button_Click_2(object sender, RoutedEventArgs e)
         {
+            if (this.backWork.IsBusy)
+            {
+                this.ConvertPanel.Visibility = Visibility.Visible;
+                return;
+            }
             Microsoft.Win32.OpenFileDialog od = new Microsoft.Win32.OpenFileDialog();
             od.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
             od.Filter = "音频文件|*.MP3;*.WAV;*.PCM";
@@ -132,7 +143,14 @@ namespace DRABEVIK
                 }
                 if (HelpTool.DecodeTool.getWaveInfo(fName))
                 {
-                    this.ConvertTOWav(fName);
+                    try
+                    {
+                        this.ConvertTOWav(fName);
+                    }
+                    catch (Exception ex)
+                    {
+                        MessageBox.Show(ex.Message);
+                    }
                 }
                 else
                 {
@@ -239,6 +257,11 @@ namespace DRABEVIK
             // Runs on the UI thread, so hiding the overlay and opening the next window is done
             // here rather than in DoWork.
             this.ConvertPanel.Visibility = Visibility.Hidden;
+            if (e.Error != null)
+            {
+                MessageBox.Show(e.Error.Message);
+                return;
+            }
             this.Hide();
             STTWindows st = new STTWindows(this);
             st.Show();

@@ -69,6 +69,10 @@ namespace DRABEVIK.Tests
             {
                 ClassUtils.ConvertVideo(wav);
                 ClassUtils.ConvertVideo(pcm);
+                // An MP3 that passes the header check but holds no audio: ffmpeg fails, and so must the call.
+                string broken = WriteBytes("broken.mp3", 0xFF, 0xFB, 0x90, 0x64, 1, 2, 3);
+                Assert.True(DecodeTool.getWaveInfo(broken));
+                Assert.ThrowsAny<Exception>(() => ClassUtils.ConvertVideo(broken));
             }
             finally
             {

@@ -34,7 +34,7 @@ namespace DRABEVIK.tool
         }
 
         /// <summary>
-        /// 用 ffmpeg 转成 16000 Hz、16 位、单声道、44 字节文件头的 wav，放在当前目录的 temp 文件夹
+        /// 用 ffmpeg 转成 16000 Hz、16 位、单声道、44 字节文件头的 wav，放在当前目录的 temp 文件夹；失败时抛出异常
         /// </summary>
         public static void ConvertVideo(string path)
         {
@@ -48,6 +48,10 @@ namespace DRABEVIK.tool
             using (Process process = Process.Start(psi))
             {
                 process.WaitForExit();
+                if (process.ExitCode != 0)
+                {
+                    throw new Exception("ffmpeg 转换失败：" + path);
+                }
             }
         }
     }
