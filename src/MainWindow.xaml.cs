@@ -34,7 +34,7 @@ namespace DRABEVIK
         /// <summary>
         /// 选择录音文件
         /// </summary>
-        private void Button_Click(object sender, RoutedEventArgs e)
+        private void selectBtn_Click(object sender, RoutedEventArgs e)
         {
             // While the worker still converts, show its overlay again and leave the temp files alone.
             if (this.backWork.IsBusy)
@@ -89,7 +89,7 @@ namespace DRABEVIK
             }
         }
 
-        private void Button_Click_1(object sender, RoutedEventArgs e)
+        private void directoryBtn_Click(object sender, RoutedEventArgs e)
         {
             Hide();
             DirectoryWindows dw = new DirectoryWindows(this);
@@ -102,7 +102,7 @@ namespace DRABEVIK
             this.DragMove();
         }
 
-        private void ComboBox_Selected(object sender, RoutedEventArgs e)
+        private void comboBox1_SelectionChanged(object sender, RoutedEventArgs e)
         {
             // Each combo item's Tag holds the language code stored in the language model; items
             // without a Tag throw here.
@@ -114,7 +114,7 @@ namespace DRABEVIK
         /// <summary>
         /// 获取wav文件
         /// </summary>
-        private void Button_Click_2(object sender, RoutedEventArgs e)
+        private void convertBtn_Click(object sender, RoutedEventArgs e)
         {
             if (this.backWork.IsBusy)
             {
@@ -208,12 +208,12 @@ namespace DRABEVIK
             this.comboBox1.SelectedIndex = 0;
         }
 
-        private void PaMinBtn_Click(object sender, RoutedEventArgs e)
+        private void panelMinBtn_Click(object sender, RoutedEventArgs e)
         {
             this.ConvertPanel.Visibility = Visibility.Hidden;
         }
 
-        private void PaClBtn_Click(object sender, RoutedEventArgs e)
+        private void panelCloseBtn_Click(object sender, RoutedEventArgs e)
         {
             this.ConvertPanel.Visibility = Visibility.Hidden;
         }
