@@ -71,7 +71,7 @@ namespace DRABEVIK
 
                     // Only recordings that pass this check start the worker; otherwise the overlay
                     // stays hidden and no conversion happens.
-                    if (HelpTool.DecodeTool.getWaveInfo(filePath))
+                    if (HelpTool.DecodeTool.isRecorderFile(filePath))
                     {
                         this.ConvertPanel.Visibility = Visibility.Visible;
                         Storyboard story = (Storyboard)this.Resources["Storyboard_Copy1"];
@@ -141,11 +141,11 @@ namespace DRABEVIK
                         System.IO.File.Delete(files[i]);
                     }
                 }
-                if (HelpTool.DecodeTool.getWaveInfo(fName))
+                if (HelpTool.DecodeTool.isRecorderFile(fName))
                 {
                     try
                     {
-                        this.ConvertTOWav(fName);
+                        this.ConvertToWav(fName);
                     }
                     catch (Exception ex)
                     {
@@ -167,7 +167,7 @@ namespace DRABEVIK
         /// 转换wav格式
         /// </summary>
         /// <param name="filePath"></param>
-        private void ConvertTOWav(string filePath)
+        private void ConvertToWav(string filePath)
         {
             var wavInfo = DRABEVIK.tool.ClassUtils.getWavInfo(filePath);
             // Conversion is needed unless the file is already 16000 Hz, 16-bit, 1 channel and not
@@ -178,7 +178,7 @@ namespace DRABEVIK
                 int.Parse(wavInfo.wbitspersample.ToString()) != 16 ||
                 int.Parse(wavInfo.wchannels.ToString()) != 1)
             {
-                DRABEVIK.tool.ClassUtils.ConvertVideo(filePath);
+                DRABEVIK.tool.ClassUtils.ConvertAudio(filePath);
             }
             else
             {
@@ -248,7 +248,7 @@ namespace DRABEVIK
                 string tempP = fName2 + "\\temp" + System.IO.Path.GetExtension(this.filePath);
                 System.IO.File.Copy(this.filePath, tempP);
                 newFilePath = tempP;
-                this.ConvertTOWav(newFilePath);
+                this.ConvertToWav(newFilePath);
             }
         }
 

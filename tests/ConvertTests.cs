@@ -39,21 +39,21 @@ namespace DRABEVIK.Tests
         }
 
         [Fact]
-        public void GetWaveInfoAcceptsOnlyRecordingsOfTheOfferedKinds()
+        public void IsRecorderFileAcceptsOnlyRecordingsOfTheOfferedKinds()
         {
-            Assert.True(DecodeTool.getWaveInfo(WriteWav("a.wav", 16000, 1)));
-            Assert.True(DecodeTool.getWaveInfo(WriteBytes("id3.mp3", (byte)'I', (byte)'D', (byte)'3', 4, 0)));
-            Assert.True(DecodeTool.getWaveInfo(WriteBytes("sync.MP3", 0xFF, 0xFB, 0x90, 0x64)));
-            Assert.True(DecodeTool.getWaveInfo(WriteBytes("a.pcm", 1, 2)));
+            Assert.True(DecodeTool.isRecorderFile(WriteWav("a.wav", 16000, 1)));
+            Assert.True(DecodeTool.isRecorderFile(WriteBytes("id3.mp3", (byte)'I', (byte)'D', (byte)'3', 4, 0)));
+            Assert.True(DecodeTool.isRecorderFile(WriteBytes("sync.MP3", 0xFF, 0xFB, 0x90, 0x64)));
+            Assert.True(DecodeTool.isRecorderFile(WriteBytes("a.pcm", 1, 2)));
 
-            Assert.False(DecodeTool.getWaveInfo(WriteBytes("text.wav", Encoding.ASCII.GetBytes("just some text, not a wave"))));
-            Assert.False(DecodeTool.getWaveInfo(WriteBytes("text.mp3", Encoding.ASCII.GetBytes("text"))));
-            Assert.False(DecodeTool.getWaveInfo(WriteBytes("empty.pcm")));
-            Assert.False(DecodeTool.getWaveInfo(WriteWav("a.txt", 16000, 1)));
+            Assert.False(DecodeTool.isRecorderFile(WriteBytes("text.wav", Encoding.ASCII.GetBytes("just some text, not a wave"))));
+            Assert.False(DecodeTool.isRecorderFile(WriteBytes("text.mp3", Encoding.ASCII.GetBytes("text"))));
+            Assert.False(DecodeTool.isRecorderFile(WriteBytes("empty.pcm")));
+            Assert.False(DecodeTool.isRecorderFile(WriteWav("a.txt", 16000, 1)));
         }
 
         [Fact]
-        public void ConvertVideoLeaves16kMonoWavInTemp()
+        public void ConvertAudioLeaves16kMonoWavInTemp()
         {
             string wav = WriteWav("stereo.wav", 44100, 2);
             WavInfo info = ClassUtils.getWavInfo(wav);
@@ -67,12 +67,12 @@ namespace DRABEVIK.Tests
             Environment.CurrentDirectory = work;
             try
             {
-                ClassUtils.ConvertVideo(wav);
-                ClassUtils.ConvertVideo(pcm);
+                ClassUtils.ConvertAudio(wav);
+                ClassUtils.ConvertAudio(pcm);
                 // An MP3 that passes the header check but holds no audio: ffmpeg fails, and so must the call.
                 string broken = WriteBytes("broken.mp3", 0xFF, 0xFB, 0x90, 0x64, 1, 2, 3);
-                Assert.True(DecodeTool.getWaveInfo(broken));
-                Assert.ThrowsAny<Exception>(() => ClassUtils.ConvertVideo(broken));
+                Assert.True(DecodeTool.isRecorderFile(broken));
+                Assert.ThrowsAny<Exception>(() => ClassUtils.ConvertAudio(broken));
             }
             finally
             {

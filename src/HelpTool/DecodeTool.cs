@@ -8,7 +8,7 @@ namespace DRABEVIK.HelpTool
         /// <summary>
         /// 判断是否为录音笔文件：WAV 以 RIFF…WAVE 开头，MP3 以 ID3 标签或帧同步开头，PCM 不为空
         /// </summary>
-        public static bool getWaveInfo(string path)
+        public static bool isRecorderFile(string path)
         {
             byte[] head = new byte[12];
             int count;

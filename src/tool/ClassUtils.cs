@@ -36,7 +36,7 @@ namespace DRABEVIK.tool
         /// <summary>
         /// 用 ffmpeg 转成 16000 Hz、16 位、单声道、44 字节文件头的 wav，放在当前目录的 temp 文件夹；失败时抛出异常
         /// </summary>
-        public static void ConvertVideo(string path)
+        public static void ConvertAudio(string path)
         {
             string output = Path.Combine(Environment.CurrentDirectory, "temp", Path.GetFileNameWithoutExtension(path) + ".wav");
             // PCM 文件没有文件头，需告诉 ffmpeg 它的格式
