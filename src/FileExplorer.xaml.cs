@@ -20,11 +20,9 @@ namespace DRABEVIK
             this.topLabel.Content = path;
             // Reads the file from the text folder under the current working directory using the
             // system ANSI code page, so results saved as UTF-8 may show wrong characters.
-            StreamReader
-             streameReader = new StreamReader(Environment.CurrentDirectory + "\\text\\" + path, Encoding.
-                Default);
-            string text = streameReader.ReadToEnd();
-            streameReader.Close();
+            StreamReader streamReader = new StreamReader(Environment.CurrentDirectory + "\\text\\" + path, Encoding.Default);
+            string text = streamReader.ReadToEnd();
+            streamReader.Close();
             richTextBox.Document =
             new System.Windows.Documents.FlowDocument(
             new System.Windows.Documents.Paragraph(

@@ -53,14 +53,14 @@ namespace DRABEVIK
                 {
                     selectStatus = true;
                     filePath = od.FileName;
-                    string fName = Environment.CurrentDirectory;
-                    if (!System.IO.Directory.Exists(fName + "\\temp"))
+                    string currentDir = Environment.CurrentDirectory;
+                    if (!System.IO.Directory.Exists(currentDir + "\\temp"))
                     {
-                        System.IO.Directory.CreateDirectory(fName + "\\temp");
+                        System.IO.Directory.CreateDirectory(currentDir + "\\temp");
                     }
                     // Clears every file in temp before a new recording, so the speech-to-text step
                     // only sees the current conversion.
-                    string[] files = System.IO.Directory.GetFiles(fName + "\\temp");
+                    string[] files = System.IO.Directory.GetFiles(currentDir + "\\temp");
                     if (files.Length > 0)
                     {
                         for (int i = 0; i < files.Length; i++)
@@ -128,12 +128,12 @@ namespace DRABEVIK
             if (ss == true)
             {
                 string fName = od.FileName;
-                string fName2 = Environment.CurrentDirectory;
-                if (!System.IO.Directory.Exists(fName2 + "\\temp"))
+                string currentDir = Environment.CurrentDirectory;
+                if (!System.IO.Directory.Exists(currentDir + "\\temp"))
                 {
-                    System.IO.Directory.CreateDirectory(fName2 + "\\temp");
+                    System.IO.Directory.CreateDirectory(currentDir + "\\temp");
                 }
-                string[] files = System.IO.Directory.GetFiles(fName2 + "\\temp");
+                string[] files = System.IO.Directory.GetFiles(currentDir + "\\temp");
                 if (files.Length > 0)
                 {
                     for (int i = 0; i < files.Length; i++)
@@ -228,12 +228,12 @@ namespace DRABEVIK
             {
                 this.selectStatus = false;
                 //清空文件
-                string fName2 = Environment.CurrentDirectory + "\\tem";
-                if (!System.IO.Directory.Exists(fName2))
+                string temDir = Environment.CurrentDirectory + "\\tem";
+                if (!System.IO.Directory.Exists(temDir))
                 {
-                    System.IO.Directory.CreateDirectory(fName2);
+                    System.IO.Directory.CreateDirectory(temDir);
                 }
-                string[] files = System.IO.Directory.GetFiles(fName2);
+                string[] files = System.IO.Directory.GetFiles(temDir);
                 string newFilePath = "";
                 if (files.Length > 0)
                 {
@@ -245,7 +245,7 @@ namespace DRABEVIK
                 // Copies under a fixed name so the working file does not depend on the source
                 // file's name; the folder was emptied just before, so the copy cannot collide.
                 // The source's extension stays, since it tells the conversion an MP3 or raw PCM.
-                string tempP = fName2 + "\\temp" + System.IO.Path.GetExtension(this.filePath);
+                string tempP = temDir + "\\temp" + System.IO.Path.GetExtension(this.filePath);
                 System.IO.File.Copy(this.filePath, tempP);
                 newFilePath = tempP;
                 this.ConvertToWav(newFilePath);
