@@ -23,12 +23,6 @@ namespace DRABEVIK
             StreamReader streamReader = new StreamReader(Environment.CurrentDirectory + "\\text\\" + path, Encoding.Default);
             string text = streamReader.ReadToEnd();
             streamReader.Close();
-            richTextBox.Document =
-            new System.Windows.Documents.FlowDocument(
-            new System.Windows.Documents.Paragraph(
-            new System.Windows.Documents.Run(text)));
-
-            // The document built just above is replaced here; only this one stays displayed.
             System.Windows.Documents.FlowDocument fd = new System.Windows.Documents.FlowDocument();
             System.Windows.Documents.Paragraph para = new System.Windows.Documents.Paragraph();
             System.Windows.Documents.Run run = new System.Windows.Documents.Run(text);

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
-using System.Windows.Shapes;
 
 namespace DRABEVIK
 {
@@ -45,14 +44,12 @@ namespace DRABEVIK
             Microsoft.Win32.OpenFileDialog od = new Microsoft.Win32.OpenFileDialog();
             od.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
             od.Filter = "音频文件|*.MP3;*.WAV;*.PCM";
-            bool? ss = od.ShowDialog();
-            if (ss == true)
+            if (od.ShowDialog() == true)
             {
                 filePath = od.FileName;
                 if (!string.IsNullOrEmpty(od.FileName))
                 {
                     selectStatus = true;
-                    filePath = od.FileName;
                     string currentDir = Environment.CurrentDirectory;
                     if (!System.IO.Directory.Exists(currentDir + "\\temp"))
                     {
@@ -97,7 +94,7 @@ namespace DRABEVIK
 
         }
 
-        private void Window_MouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        private void Window_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             this.DragMove();
         }
@@ -107,8 +104,7 @@ namespace DRABEVIK
             // Each combo item's Tag holds the language code stored in the language model; items
             // without a Tag throw here.
             ComboBoxItem selectItem = (ComboBoxItem)this.comboBox1.SelectedItem;
-            string dev_pid = selectItem.Tag.ToString();
-            Model.LanguageModel.dev_pid = dev_pid;
+            Model.LanguageModel.dev_pid = selectItem.Tag.ToString();
         }
 
         /// <summary>
@@ -124,8 +120,7 @@ namespace DRABEVIK
             Microsoft.Win32.OpenFileDialog od = new Microsoft.Win32.OpenFileDialog();
             od.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
             od.Filter = "音频文件|*.MP3;*.WAV;*.PCM";
-            bool? ss = od.ShowDialog();
-            if (ss == true)
+            if (od.ShowDialog() == true)
             {
                 string fName = od.FileName;
                 string currentDir = Environment.CurrentDirectory;
@@ -234,7 +229,6 @@ namespace DRABEVIK
                     System.IO.Directory.CreateDirectory(temDir);
                 }
                 string[] files = System.IO.Directory.GetFiles(temDir);
-                string newFilePath = "";
                 if (files.Length > 0)
                 {
                     for (int i = 0; i < files.Length; i++)
@@ -247,8 +241,7 @@ namespace DRABEVIK
                 // The source's extension stays, since it tells the conversion an MP3 or raw PCM.
                 string tempP = temDir + "\\temp" + System.IO.Path.GetExtension(this.filePath);
                 System.IO.File.Copy(this.filePath, tempP);
-                newFilePath = tempP;
-                this.ConvertToWav(newFilePath);
+                this.ConvertToWav(tempP);
             }
         }
 
