@@ -164,16 +164,16 @@ namespace DRABEVIK
         /// <param name="filePath"></param>
         private void ConvertToWav(string filePath)
         {
-            var wavInfo = DRABEVIK.tool.ClassUtils.getWavInfo(filePath);
+            var wavInfo = tool.ClassUtils.getWavInfo(filePath);
             // Conversion is needed unless the file is already 16000 Hz, 16-bit, 1 channel and not
             // MP3; for example a 44100 Hz stereo WAV is converted, while a 16000 Hz 16-bit mono
             // WAV is just copied.
             if (filePath.EndsWith(".mp3", StringComparison.CurrentCultureIgnoreCase) ||
-                int.Parse(wavInfo.dwsamplespersec.ToString()) != 16000 ||
-                int.Parse(wavInfo.wbitspersample.ToString()) != 16 ||
-                int.Parse(wavInfo.wchannels.ToString()) != 1)
+                wavInfo.dwsamplespersec != 16000 ||
+                wavInfo.wbitspersample != 16 ||
+                wavInfo.wchannels != 1)
             {
-                DRABEVIK.tool.ClassUtils.ConvertAudio(filePath);
+                tool.ClassUtils.ConvertAudio(filePath);
             }
             else
             {
